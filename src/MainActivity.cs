@@ -17,6 +17,7 @@ namespace PriroVex
     /// </summary>
     [Activity(
         Label = "LormeRel",
+        MainLauncher = true,
         ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize | ConfigChanges.KeyboardHidden)]
     public class MainActivity : Activity
     {
@@ -101,6 +102,16 @@ namespace PriroVex
         }
 
         string serverUrl_;
+    }
+
+    [Activity(Label = "Settings")]
+    public class SettingsActivity : PreferenceActivity
+    {
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            AddPreferencesFromResource(Resource.Xml.preferences);
+        }
     }
 
     public class ShowSettingsView : WebViewClient
