@@ -51,7 +51,7 @@ namespace PriroVex
 
         public override void OnConfigurationChanged(Android.Content.Res.Configuration newConfig)
         {
-			Toast.MakeText(this, "change", ToastLength.Long);
+			Toast.MakeText(this, "change", ToastLength.Long).Show();
             base.OnConfigurationChanged(newConfig);
         }
 
@@ -96,7 +96,7 @@ namespace PriroVex
         string GetServerUrl()
         {
             string url = PreferenceManager.GetDefaultSharedPreferences(this).GetString("serverUrl", null);
-            if (!string.IsNullOrEmpty(url) && !url.StartsWith("http://") && !url.StartsWith("https://"))
+            if (!string.IsNullOrEmpty(url) && !url.ToLower().StartsWith("http://") && !url.ToLower().StartsWith("https://"))
                 url = "http://" + url;
             return url;
         }

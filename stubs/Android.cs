@@ -178,5 +178,5 @@ namespace Android.Widget
 
     public enum ToastLength { Long }
 
-    public class Toast { public static Toast MakeText(Activity context, string text, ToastLength duration) => new(); }
+    public class Toast { public static Toast MakeText(Activity context, string text, ToastLength duration) => new(); public void Show() { } }
 }
