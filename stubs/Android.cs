@@ -158,7 +158,7 @@ namespace Android.Webkit
             url_ = url;
             try
             {
-                new HttpClient().GetAsync(url).GetAwaiter().GetResult().Dispose();
+                new HttpClient().GetAsync(url).Result.Dispose();
             }
             catch (Exception e)
             {
