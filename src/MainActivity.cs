@@ -84,7 +84,7 @@ namespace PriroVex
             }
             // The button stays hidden until this page reports an error.
             HideSettingsButton();
-            view.SetWebViewClient (new ShowSettingsView (this));
+            view.SetWebViewClient (new SettingsButtonClient (this));
             view.LoadUrl(serverUrl_);
         }
 
@@ -114,9 +114,9 @@ namespace PriroVex
         }
     }
 
-    public class ShowSettingsView : WebViewClient
+    public class SettingsButtonClient : WebViewClient
     {
-        public ShowSettingsView (Activity context)
+        public SettingsButtonClient (Activity context)
         {
             context_ = context;
         }
